@@ -1,8 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-using Evnovio.Shared ;
-
 namespace Evnovio.DealAxis.Client
 {
   /// <summary>

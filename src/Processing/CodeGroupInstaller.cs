@@ -11,9 +11,10 @@ namespace Evnovio.DealAxis.Client.Processing
 	internal class CodeGroupInstaller
 	{
 		/// <summary>
-		/// Public key blob of the key used to sign the client assemblies.
+		/// Public key blob of the key used to sign the client assemblies, the one that the CASPOL
+		/// script names in hex.
 		/// </summary>
-		private static readonly byte[] StrongNamePublicKey = new byte[] { 0x00 };
+		private static readonly byte[] StrongNamePublicKey = System.Runtime.Remoting.Metadata.W3cXsd2001.SoapHexBinary.Parse(CaspolGenerator.m_strongNameKey).Value;
 
 		/// <summary>
 		/// Both fields are set only by the constructor and never replaced, so every install and

@@ -26,8 +26,8 @@ namespace Evnovio.DealAxis.Client.Processing
 			// returned.
 			data = default(T);
 
-			// An empty machine name opens the local registry.
-			using (RegistryKey regKeyHive = RegistryKey.OpenRemoteBaseKey(hive, string.Empty))
+			// The default view opens the local registry as the process sees it.
+			using (RegistryKey regKeyHive = RegistryKey.OpenBaseKey(hive, RegistryView.Default))
 			{
 				using (RegistryKey regKey = regKeyHive.OpenSubKey(key, RegistryKeyPermissionCheck.ReadSubTree))
 				{
@@ -62,7 +62,7 @@ namespace Evnovio.DealAxis.Client.Processing
 		/// <param name="data">The value.</param>
 		public static void SetValue<T>(RegistryHive hive, string key, string value, RegistryValueKind kind, T data)
 		{
-			using (RegistryKey regKeyHive = RegistryKey.OpenRemoteBaseKey(hive, string.Empty))
+			using (RegistryKey regKeyHive = RegistryKey.OpenBaseKey(hive, RegistryView.Default))
 			{
 				// CreateSubKey creates any missing keys along the path before writing.
 				using (RegistryKey regKey = regKeyHive.CreateSubKey(key))
