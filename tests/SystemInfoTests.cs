@@ -27,7 +27,6 @@ namespace Evnovio.DealAxis.Client.Tests
             using (new RegistrySeed().Set(Registry.LocalMachine, IEKey, "svcVersion", "11.0.9600")
                 .Set(Registry.CurrentUser, ZonesKey + "3", "1200", 3)
                 .Set(Registry.ClassesRoot, @"Word.Application\CurVer", string.Empty, "Word.Application.11")
-                .Set(Registry.LocalMachine, SetupKey + @"v4\Full", "Install", 1)
                 .Set(Registry.LocalMachine, SetupKey + @"v4\Full", "Release", 378389)
                 .Set(Registry.LocalMachine, SetupKey + @"v4\Full", "Version", "4.5.50709")
                 .Set(Registry.LocalMachine, @"SOFTWARE\Microsoft\.NETFramework", "EnableIEHosting", 1))

@@ -29,12 +29,15 @@ namespace Solvovex.Software {
 
         /// <summary>
         /// 1.0 is installed when its policy key has the value 3705, 4.5 when v4\Full has a Release
-        /// of 378389 or more, and the others when their setup key's Install is 1.
+        /// of 378389 or more, and the others when their setup key's Install is 1; 4.5 updates 4.0
+        /// in place, so it stands for 4.0 too.
         /// </summary>
         public static bool IsInstalled(FrameworkVersion p_version) {
             switch (p_version) {
                 case FrameworkVersion.Fx10:
                     return GetValue(Framework10KeyName, "3705") != null;
+                case FrameworkVersion.Fx40:
+                    return GetDWord(SetupKeyName + SetupKeyNames[(int)p_version], "Install") == 1 || IsInstalled(FrameworkVersion.Fx45);
                 case FrameworkVersion.Fx45:
                     return GetDWord(SetupKeyName + SetupKeyNames[(int)p_version], "Release") >= Framework45Release;
                 default:
