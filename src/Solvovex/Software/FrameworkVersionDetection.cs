@@ -37,11 +37,11 @@ namespace Solvovex.Software {
                 case FrameworkVersion.Fx10:
                     return GetValue(Framework10KeyName, "3705") != null;
                 case FrameworkVersion.Fx40:
-                    return GetDWord(SetupKeyName + SetupKeyNames[(int)p_version], "Install") == 1 || IsInstalled(FrameworkVersion.Fx45);
+                    return GetDWord(GetSetupKeyName(p_version), "Install") == 1 || IsInstalled(FrameworkVersion.Fx45);
                 case FrameworkVersion.Fx45:
-                    return GetDWord(SetupKeyName + SetupKeyNames[(int)p_version], "Release") >= Framework45Release;
+                    return GetDWord(GetSetupKeyName(p_version), "Release") >= Framework45Release;
                 default:
-                    return GetDWord(SetupKeyName + SetupKeyNames[(int)p_version], "Install") == 1;
+                    return GetDWord(GetSetupKeyName(p_version), "Install") == 1;
             }
         }
 
@@ -51,7 +51,7 @@ namespace Solvovex.Software {
         public static Version GetExactVersion(FrameworkVersion p_version) {
             string version = null;
             if (p_version != FrameworkVersion.Fx10) {
-                version = GetValue(SetupKeyName + SetupKeyNames[(int)p_version], "Version") as string;
+                version = GetValue(GetSetupKeyName(p_version), "Version") as string;
             }
             return new Version(version ?? DefaultVersions[(int)p_version]);
         }
@@ -71,9 +71,9 @@ namespace Solvovex.Software {
                     return int.Parse(parts[parts.Length - 1]);
                 case FrameworkVersion.Fx40:
                 case FrameworkVersion.Fx45:
-                    return GetDWord(SetupKeyName + SetupKeyNames[(int)p_version], "Servicing");
+                    return GetDWord(GetSetupKeyName(p_version), "Servicing");
                 default:
-                    return GetDWord(SetupKeyName + SetupKeyNames[(int)p_version], "SP");
+                    return GetDWord(GetSetupKeyName(p_version), "SP");
             }
         }
 
@@ -82,6 +82,10 @@ namespace Solvovex.Software {
         /// </summary>
         public static bool IsEnableIEHostingSet() {
             return GetDWord(DotNetFrameworkKeyName, "EnableIEHosting") == 1;
+        }
+
+        private static string GetSetupKeyName(FrameworkVersion p_version) {
+            return SetupKeyName + SetupKeyNames[(int)p_version];
         }
 
         private static object GetValue(string p_keyName, string p_valueName) {
