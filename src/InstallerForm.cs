@@ -297,12 +297,14 @@ namespace Evnovio.DealAxis.Client
                     if (scriptSaved)
                     {
                         // show file in Explorer
-                        Process explorerProcess = new Process();
-                        explorerProcess.StartInfo.FileName = "explorer.exe";
-                        // "/Select," opens the folder with the script highlighted rather than just
-                        // opening the folder.
-                        explorerProcess.StartInfo.Arguments = "/Select," + Path.Combine(folderPath, m_caspolScriptName);
-                        explorerProcess.Start();
+                        using (Process explorerProcess = new Process())
+                        {
+                            explorerProcess.StartInfo.FileName = "explorer.exe";
+                            // "/Select," opens the folder with the script highlighted rather than
+                            // just opening the folder.
+                            explorerProcess.StartInfo.Arguments = "/Select," + Path.Combine(folderPath, m_caspolScriptName);
+                            explorerProcess.Start();
+                        }
 
                         StringBuilder message = new StringBuilder();
                         message.AppendLine("The CASPOL script and permissions XML file were successfully generated");

@@ -173,6 +173,30 @@ namespace Evnovio.DealAxis.Client.Tests
             }
         }
 
+        /// <summary>
+        /// A zone that keeps daylight saving is marked only while it is in effect; on most days one
+        /// of these two zones is in standard time.
+        /// </summary>
+        [Fact]
+        public void TheTimeZoneIsMarkedDaylightOnlyWhileDaylightSavingIsInEffect()
+        {
+            string timeZone = Environment.GetEnvironmentVariable("TZ");
+            try
+            {
+                foreach (string zone in new string[] { "Europe/Berlin", "Australia/Sydney" })
+                {
+                    Environment.SetEnvironmentVariable("TZ", zone);
+                    TimeZoneInfo.ClearCachedData();
+                    Assert.Equal(TimeZoneInfo.Local.IsDaylightSavingTime(DateTime.Now), Value(Read(), "System", "System Time Zone").EndsWith(" (Daylight Time)"));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", timeZone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
         private static XmlDocument Read()
         {
             SystemInfoReader reader = new SystemInfoReader();

@@ -184,7 +184,7 @@ namespace Evnovio.DealAxis.Client.Processing
 				public byte wReserved;
 			}
 
-			[DllImport("kernel32.dll", EntryPoint="GetVersionEx")]
+			[DllImport("kernel32.dll", EntryPoint="GetVersionEx", CharSet=CharSet.Auto)]
 			private static extern bool GetVersionEx(ref OSVERSIONINFOEX osVersionInfo);
 
 			private const int VER_NT_WORKSTATION = 1;

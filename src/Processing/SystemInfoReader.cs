@@ -292,15 +292,15 @@ namespace Evnovio.DealAxis.Client.Processing
 				this.m_writer.CreateFieldNode(framework45Node, "Version", FrameworkVersionDetection.GetExactVersion(FrameworkVersion.Fx45).ToString());
 				this.m_writer.CreateFieldNode(framework45Node, "Service Pack", FrameworkVersionDetection.GetServicePackLevel(FrameworkVersion.Fx45).ToString());
 
+				string ieHostingTag = null;
 				if (!FrameworkVersionDetection.IsEnableIEHostingSet())
 				{
-					// This reuses the active-version tag, so if the runtime check already failed
-					// this field is tagged either way, and a second ".Net Framework" status is
+					// If the runtime check already failed, a second ".Net Framework" status is
 					// added.
-					tag = "NonCompliant";
+					ieHostingTag = "NonCompliant";
 					p_statuses.Add(".Net Framework", "Enable IE Hosting registry key not set to 1 with .Net Framework 4.5 installed");
 				}
-				this.m_writer.CreateFieldNode(framework45Node, @"Enable IE Hosting", FrameworkVersionDetection.IsEnableIEHostingSet().ToString(), tag);
+				this.m_writer.CreateFieldNode(framework45Node, @"Enable IE Hosting", FrameworkVersionDetection.IsEnableIEHostingSet().ToString(), ieHostingTag);
 			}
 		}
 

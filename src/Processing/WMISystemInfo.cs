@@ -113,9 +113,9 @@ namespace Evnovio.DealAxis.Client.Processing
       get
       {
         string timeZone = GetFirstRowValue(m_timeZoneInfo, "Caption");
-        // A negative DaylightBias is treated as daylight saving being in effect, and the caption
-        // is suffixed to show it.
-        if (GetFirstRowValue<int>(m_timeZoneInfo, "DaylightBias") < 0)
+        // DaylightInEffect tells whether daylight saving is in effect now, and the caption is
+        // suffixed to show it.
+        if (GetFirstRowValue(m_computerInfo, "DaylightInEffect") == bool.TrueString)
         {
           timeZone += " (Daylight Time)";
         }
@@ -129,9 +129,8 @@ namespace Evnovio.DealAxis.Client.Processing
       get
       {
         long memoryInKB = GetFirstRowValue<long>(m_osInfo, "TotalVisibleMemorySize");
-        // The WMI value is in KB. Adding 1 after dividing means the "#,##" format rounds up, e.g.
-        // 8,388,608 KB gives 8,193. A missing value (0) gives "1".
-        return (1 + (memoryInKB / 1024.0)).ToString("#,##");  // To MB
+        // The WMI value is in KB, e.g. 8,388,608 KB gives 8,192. A missing value (0) gives "".
+        return (memoryInKB / 1024.0).ToString("#,##");  // To MB
       }
     }
     //--------------------------------------------------------------------------
@@ -140,7 +139,7 @@ namespace Evnovio.DealAxis.Client.Processing
       get
       {
         long memoryInKB = GetFirstRowValue<long>(m_osInfo, "FreePhysicalMemory");
-        return (1 + (memoryInKB / 1024.0)).ToString("#,##");  // To MB
+        return (memoryInKB / 1024.0).ToString("#,##");  // To MB
       }
     }
     //--------------------------------------------------------------------------
@@ -166,9 +165,14 @@ namespace Evnovio.DealAxis.Client.Processing
     {
       get
       {
-        // Counts Win32_Processor rows, so the result is one per row returned, not a count of
-        // cores.
-        return m_processorInfo.Count.ToString();
+        // Win32_Processor has one row for each processor package, so the logical processors of
+        // all rows are added up.
+        int logicalProcessors = 0;
+        foreach (ManagementObject processor in m_processorInfo)
+        {
+          logicalProcessors += GetRowValue<int>(processor, "NumberOfLogicalProcessors");
+        }
+        return logicalProcessors.ToString();
       }
     }
     //--------------------------------------------------------------------------

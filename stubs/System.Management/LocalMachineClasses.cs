@@ -57,6 +57,7 @@ namespace System.Management
             Dictionary<string, object> row = NewRow();
             row["SystemType"] = RuntimeInformation.OSArchitecture.ToString() + "-based PC";
             row["Domain"] = IPGlobalProperties.GetIPGlobalProperties().DomainName;
+            row["DaylightInEffect"] = TimeZoneInfo.Local.IsDaylightSavingTime(DateTime.Now);
             return new List<Dictionary<string, object>> { row };
         }
 
@@ -64,14 +65,15 @@ namespace System.Management
         {
             Dictionary<string, object> row = NewRow();
             row["Caption"] = TimeZoneInfo.Local.DisplayName;
-            // WMI gives the daylight saving shift as a negative bias in minutes, 0 where the zone
-            // keeps none this year.
+            // WMI gives the zone's daylight saving shift as a negative bias in minutes, whether or
+            // not it is in effect now, and 0 where the zone keeps none this year. Mono gives a rule
+            // for each period, so the largest shift of the rules in this year is taken.
             int daylightBias = 0;
             foreach (TimeZoneInfo.AdjustmentRule rule in TimeZoneInfo.Local.GetAdjustmentRules())
             {
-                if (rule.DateStart <= DateTime.Today && DateTime.Today <= rule.DateEnd)
+                if (rule.DateStart.Year <= DateTime.Today.Year && DateTime.Today.Year <= rule.DateEnd.Year)
                 {
-                    daylightBias = -(int)rule.DaylightDelta.TotalMinutes;
+                    daylightBias = Math.Min(daylightBias, -(int)rule.DaylightDelta.TotalMinutes);
                 }
             }
             row["DaylightBias"] = daylightBias;
@@ -79,24 +81,36 @@ namespace System.Management
         }
 
         /// <summary>
-        /// One row for each logical processor in /proc/cpuinfo; where it names no model, as on
-        /// Arm, the name is the architecture's.
+        /// One row for each processor package, as WMI gives, with the number of logical processors
+        /// of /proc/cpuinfo that sysfs places in it; where /proc/cpuinfo names no model, as on Arm,
+        /// the name is the architecture's.
         /// </summary>
         private static List<Dictionary<string, object>> ReadProcessors()
         {
+            Dictionary<string, Dictionary<string, object>> packages = new Dictionary<string, Dictionary<string, object>>();
             List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+            Dictionary<string, object> row = null;
             foreach (string line in File.ReadAllLines("/proc/cpuinfo"))
             {
                 string[] nameValue = line.Split(new char[] { ':' }, 2);
                 string name = nameValue[0].Trim();
                 if (name == "processor")
                 {
-                    rows.Add(NewRow());
-                    rows[rows.Count - 1]["Name"] = RuntimeInformation.OSArchitecture.ToString() + " processor";
+                    string packagePath = "/sys/devices/system/cpu/cpu" + nameValue[1].Trim() + "/topology/physical_package_id";
+                    string package = File.Exists(packagePath) ? File.ReadAllText(packagePath).Trim() : "0";
+                    if (!packages.TryGetValue(package, out row))
+                    {
+                        row = NewRow();
+                        row["Name"] = RuntimeInformation.OSArchitecture.ToString() + " processor";
+                        row["NumberOfLogicalProcessors"] = 0u;
+                        packages[package] = row;
+                        rows.Add(row);
+                    }
+                    row["NumberOfLogicalProcessors"] = (uint)row["NumberOfLogicalProcessors"] + 1;
                 }
-                else if (rows.Count > 0 && name == "model name")
+                else if (row != null && name == "model name")
                 {
-                    rows[rows.Count - 1]["Name"] = nameValue[1].Trim();
+                    row["Name"] = nameValue[1].Trim();
                 }
             }
             return rows;
