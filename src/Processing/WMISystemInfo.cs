@@ -27,7 +27,7 @@ namespace Evnovio.DealAxis.Client.Processing
       m_osInfo = RunQuery(scope, "SELECT * FROM Win32_OperatingSystem");
       m_computerInfo = RunQuery(scope, "SELECT * FROM Win32_ComputerSystem");
       m_timeZoneInfo =
-        RunQuery(scope, "SELECT Caption, DaylightBias FROM Win32_TimeZone");
+        RunQuery(scope, "SELECT Caption FROM Win32_TimeZone");
       m_processorInfo = RunQuery(scope, "SELECT * FROM Win32_Processor");
       m_diskInfo =
         RunQuery(scope, "SELECT Name, Size, FreeSpace from Win32_LogicalDisk Where DriveType = 3");  // Fixed drives only.

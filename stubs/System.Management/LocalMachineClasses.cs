@@ -65,18 +65,6 @@ namespace System.Management
         {
             Dictionary<string, object> row = NewRow();
             row["Caption"] = TimeZoneInfo.Local.DisplayName;
-            // WMI gives the zone's daylight saving shift as a negative bias in minutes, whether or
-            // not it is in effect now, and 0 where the zone keeps none this year. Mono gives a rule
-            // for each period, so the largest shift of the rules in this year is taken.
-            int daylightBias = 0;
-            foreach (TimeZoneInfo.AdjustmentRule rule in TimeZoneInfo.Local.GetAdjustmentRules())
-            {
-                if (rule.DateStart.Year <= DateTime.Today.Year && DateTime.Today.Year <= rule.DateEnd.Year)
-                {
-                    daylightBias = Math.Min(daylightBias, -(int)rule.DaylightDelta.TotalMinutes);
-                }
-            }
-            row["DaylightBias"] = daylightBias;
             return new List<Dictionary<string, object>> { row };
         }
 
