@@ -31,9 +31,7 @@ namespace Evnovio.DealAxis.Client.Tests
                 .Set(Registry.LocalMachine, SetupKey + @"v4\Full", "Version", "4.5.50709")
                 .Set(Registry.LocalMachine, @"SOFTWARE\Microsoft\.NETFramework", "EnableIEHosting", 1))
             {
-                SystemInfoReader reader = new SystemInfoReader();
-                reader.Read();
-                XmlDocument report = reader.ResultsDocument;
+                XmlDocument report = Read();
 
                 Assert.Equal("Summary", report.DocumentElement.FirstChild.Attributes["Name"].Value);
                 string osName = File.ReadAllLines("/etc/os-release").Single(delegate (string p_line) { return p_line.StartsWith("PRETTY_NAME="); });
