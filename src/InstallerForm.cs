@@ -373,13 +373,13 @@ namespace Evnovio.DealAxis.Client
         }
 
         /// <summary>
-        /// Splits on ';', not ','. Whitespace is trimmed and empty parts dropped, so " a.com ;
+        /// Splits on ';'. Whitespace is trimmed and empty parts dropped, so " a.com ;
         /// ;b.com" yields ["a.com", "b.com"], and an empty string yields an empty list.
         /// </summary>
-        private List<string> GetStringList(string p_commaSeparatedString)
+        private List<string> GetStringList(string p_semicolonSeparatedString)
         {
             List<string> list = new List<string>();
-            string[] split = p_commaSeparatedString.Split(new char[] { ';' });
+            string[] split = p_semicolonSeparatedString.Split(new char[] { ';' });
             foreach (string part in split)
             {
                 string trimmed = part.Trim();

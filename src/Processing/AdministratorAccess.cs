@@ -27,9 +27,9 @@ namespace Evnovio.DealAxis.Client.Processing
         processInfo.Verb = "runas";
         processInfo.Arguments = p_args;
 
-        Process regeditProcess = new Process();
-        regeditProcess.StartInfo = processInfo;
-        regeditProcess.Start();
+        Process process = new Process();
+        process.StartInfo = processInfo;
+        process.Start();
       }
       catch (Win32Exception exception)
       {

@@ -30,67 +30,67 @@ namespace Evnovio.DealAxis.Client.Processing
 
         public NamedPermissionSet InstallPermissionSet()
         {
-            PermissionSetInstaller psi = new PermissionSetInstaller(m_policyLevel, m_permissionSetName);
-            return psi.Create(m_unrestrictedWebPermissions);
+            PermissionSetInstaller permissionSetInstaller = new PermissionSetInstaller(m_policyLevel, m_permissionSetName);
+            return permissionSetInstaller.Create(m_unrestrictedWebPermissions);
         }
 
         public void InstallLocalIntranet(NamedPermissionSet p_permissionSet)
         {
-            CodeGroupInstaller gil = new CodeGroupInstaller(m_policyLevel, SecurityZone.Intranet);
-            gil.InstallStrongName(m_permissionSetName, p_permissionSet);
+            CodeGroupInstaller codeGroupInstaller = new CodeGroupInstaller(m_policyLevel, SecurityZone.Intranet);
+            codeGroupInstaller.InstallStrongName(m_permissionSetName, p_permissionSet);
         }
 
         public void InstallInternet(NamedPermissionSet p_permissionSet, List<string> p_internetUrls)
         {
-            PermissionSetInstaller perb = new PermissionSetInstaller(m_policyLevel, m_permissionSetName);
+            PermissionSetInstaller permissionSetInstaller = new PermissionSetInstaller(m_policyLevel, m_permissionSetName);
             // Each site is granted both the custom set and the built-in LocalIntranet set, so that
             // set must exist in the Machine level. If it is missing, this throws before any group
             // is added.
-            NamedPermissionSet localIntranet = perb.GetPermissionSet("LocalIntranet");
+            NamedPermissionSet localIntranet = permissionSetInstaller.GetPermissionSet("LocalIntranet");
 
             if (null == localIntranet)
                 throw new Exception("Unable to locate the LocalIntranet permission set");
 
             foreach (string site in p_internetUrls)
             {
-                CodeGroupInstaller ger = new CodeGroupInstaller(m_policyLevel, SecurityZone.Internet);
-                ger.InstallSite(p_permissionSet, localIntranet, site);
+                CodeGroupInstaller codeGroupInstaller = new CodeGroupInstaller(m_policyLevel, SecurityZone.Internet);
+                codeGroupInstaller.InstallSite(p_permissionSet, localIntranet, site);
             }
         }
 
         public void InstallTrusted(NamedPermissionSet p_permissionSet, List<string> p_trustedUrls)
         {
-            PermissionSetInstaller perv = new PermissionSetInstaller(m_policyLevel, m_permissionSetName);
-            NamedPermissionSet localIntranet = perv.GetPermissionSet("LocalIntranet");
+            PermissionSetInstaller permissionSetInstaller = new PermissionSetInstaller(m_policyLevel, m_permissionSetName);
+            NamedPermissionSet localIntranet = permissionSetInstaller.GetPermissionSet("LocalIntranet");
 
             if (null == localIntranet)
                 throw new Exception("Unable to locate the LocalIntranet permission set");
 
             foreach (string site in p_trustedUrls)
             {
-                CodeGroupInstaller gtr = new CodeGroupInstaller(m_policyLevel, SecurityZone.Trusted);
-                gtr.InstallSite(p_permissionSet, localIntranet, site);
+                CodeGroupInstaller codeGroupInstaller = new CodeGroupInstaller(m_policyLevel, SecurityZone.Trusted);
+                codeGroupInstaller.InstallSite(p_permissionSet, localIntranet, site);
             }
         }
 
         public void UninstallPermissionSet()
         {
-            PermissionSetInstaller psrm = new PermissionSetInstaller(m_policyLevel, m_permissionSetName);
-            psrm.Remove();
+            PermissionSetInstaller permissionSetInstaller = new PermissionSetInstaller(m_policyLevel, m_permissionSetName);
+            permissionSetInstaller.Remove();
         }
 
         public void UninstallLocalIntranet()
         {
-            CodeGroupInstaller gir = new CodeGroupInstaller(m_policyLevel, SecurityZone.Intranet);
-            gir.UninstallStrongName(m_permissionSetName);
+            CodeGroupInstaller codeGroupInstaller = new CodeGroupInstaller(m_policyLevel, SecurityZone.Intranet);
+            codeGroupInstaller.UninstallStrongName(m_permissionSetName);
         }
 
         public void UninstallInternet(List<string> p_internetUrls)
         {
             foreach (string site in p_internetUrls)
             {
-                CodeGroupInstaller gsd = new CodeGroupInstaller(m_policyLevel, SecurityZone.Internet);
-                gsd.UninstallSite(site);
+                CodeGroupInstaller codeGroupInstaller = new CodeGroupInstaller(m_policyLevel, SecurityZone.Internet);
+                codeGroupInstaller.UninstallSite(site);
             }
         }
 
@@ -98,8 +98,8 @@ namespace Evnovio.DealAxis.Client.Processing
         {
             foreach (string site in p_trustedUrls)
             {
-                CodeGroupInstaller gtd = new CodeGroupInstaller(m_policyLevel, SecurityZone.Trusted);
-                gtd.UninstallSite(site);
+                CodeGroupInstaller codeGroupInstaller = new CodeGroupInstaller(m_policyLevel, SecurityZone.Trusted);
+                codeGroupInstaller.UninstallSite(site);
             }
         }
 
