@@ -98,8 +98,7 @@ namespace Evnovio.DealAxis.Client
             {
                 try
                 {
-                    NamedPermissionSet CurrentPermissions = new NamedPermissionSet("FullTrust");
-                    CurrentPermissions.Demand();
+                    new NamedPermissionSet("FullTrust").Demand();
                     return true;
                 }
                 catch (SecurityException)

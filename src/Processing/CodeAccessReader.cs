@@ -48,7 +48,7 @@ namespace Evnovio.DealAxis.Client.Processing
 					PolicyLevel pl = (PolicyLevel)(plEnum.Current);
 					// Top-level rows have no parent. Example: label "Machine" becomes "Machine
 					// Policy".
-					XmlNode policyNode = m_writer.CreateRowNode((XmlNode)null, (pl.Label + " Policy"), "CodeAccessPolicy");
+					XmlNode policyNode = m_writer.CreateRowNode(null, pl.Label + " Policy", "CodeAccessPolicy");
 					ReadCodeGroups(pl, policyNode);
 					ReadPermissionSets(pl, policyNode);
 				}

@@ -98,8 +98,7 @@ namespace Evnovio.DealAxis.Client.Processing
 		{
 			get
 			{
-				Win32OperatingSystemInfo info = new Win32OperatingSystemInfo();
-				return info.IsWorkstation;
+				return new Win32OperatingSystemInfo().IsWorkstation;
 			}
 		}
 

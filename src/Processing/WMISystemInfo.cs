@@ -205,14 +205,14 @@ namespace Evnovio.DealAxis.Client.Processing
         {
           // Size is in bytes, so the divisor is 1,048,576, e.g. 500,107,862,016 gives "476,940". A
           // result under 0.5 formats as an empty string with "#,##".
-          return ((double)m_size / (1024.0 * 1024.0)).ToString("#,##");
+          return (m_size / (1024.0 * 1024.0)).ToString("#,##");
         }
       }
       public string FreeSpaceMB
       {
         get
         {
-          return ((double)m_freeSpace / (1024.0 * 1024.0)).ToString("#,##");
+          return (m_freeSpace / (1024.0 * 1024.0)).ToString("#,##");
         }
       }
     }
@@ -279,8 +279,7 @@ namespace Evnovio.DealAxis.Client.Processing
       }
       catch
       {
-        T value = default(T);
-        return value;
+        return default(T);
       }
       return (T)Convert.ChangeType(rawValue, typeof(T));
     }
