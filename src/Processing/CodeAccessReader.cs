@@ -48,7 +48,7 @@ namespace Evnovio.DealAxis.Client.Processing
 					PolicyLevel pl = (PolicyLevel)(plEnum.Current);
 					// Top-level rows have no parent. Example: label "Machine" becomes "Machine
 					// Policy".
-					XmlNode policyNode = m_writer.CreateRowNode(null, pl.Label + " Policy", "CodeAccessPolicy");
+					XmlNode policyNode = m_writer.CreateRowNode(null, pl.Label + " Policy", Tags.CodeAccessPolicy);
 					ReadCodeGroups(pl, policyNode);
 					ReadPermissionSets(pl, policyNode);
 				}
@@ -57,7 +57,7 @@ namespace Evnovio.DealAxis.Client.Processing
 
 		private void ReadCodeGroups(PolicyLevel p_policyLevel, XmlNode p_policyNode)
 		{
-			XmlNode codeGroupNode = m_writer.CreateRowNode(p_policyNode, "Code Groups", "CodeAccessGroup");
+			XmlNode codeGroupNode = m_writer.CreateRowNode(p_policyNode, "Code Groups", Tags.CodeAccessGroup);
 			// The root group gets its own row under "Code Groups". Children nest recursively under
 			// their parent's row, mirroring the code group tree.
 			ReadChildCodeGroups(p_policyLevel.RootCodeGroup, codeGroupNode);
@@ -65,7 +65,7 @@ namespace Evnovio.DealAxis.Client.Processing
 
 		private void ReadChildCodeGroups(CodeGroup p_codeGroup, XmlNode p_parentNode)
 		{
-			XmlNode codeGroupNode = m_writer.CreateRowNode(p_parentNode, p_codeGroup.Name, "CodeAccessGroup");
+			XmlNode codeGroupNode = m_writer.CreateRowNode(p_parentNode, p_codeGroup.Name, Tags.CodeAccessGroup);
 			ReadCodeGroup(p_codeGroup, codeGroupNode);
 
 			foreach (CodeGroup childCodeGroup in p_codeGroup.Children)
@@ -80,7 +80,7 @@ namespace Evnovio.DealAxis.Client.Processing
 			{
 				m_writer.CreateFieldNode(p_codeGroupNode, "MembershipCondition",
 					p_codeGroup.MembershipCondition.GetType().Name,
-					"CodeAccessMembership");
+					Tags.CodeAccessMembership);
 				ReadPropertyNodes(p_codeGroupNode, p_codeGroup.MembershipCondition);
 			}
 
@@ -96,7 +96,7 @@ namespace Evnovio.DealAxis.Client.Processing
 						m_writer.CreateFieldNode(p_codeGroupNode,
 							"Permission Set",
 							nps.Name,
-							"CodeAccessPermission"
+							Tags.CodeAccessPermission
 							);
 					}
 				}
@@ -105,10 +105,10 @@ namespace Evnovio.DealAxis.Client.Processing
 
 		private void ReadPermissionSets(PolicyLevel p_policyLevel, XmlNode p_policyNode)
 		{
-			XmlNode psNode = m_writer.CreateRowNode(p_policyNode, "Permission Sets", "CodeAccessPermission");
+			XmlNode psNode = m_writer.CreateRowNode(p_policyNode, "Permission Sets", Tags.CodeAccessPermission);
 			foreach (NamedPermissionSet nps in p_policyLevel.NamedPermissionSets)
 			{
-				XmlNode namedPSNode = m_writer.CreateRowNode(psNode, nps.Name, "CodeAccessPermission");
+				XmlNode namedPSNode = m_writer.CreateRowNode(psNode, nps.Name, Tags.CodeAccessPermission);
 				System.Collections.IEnumerator pfEnum = nps.GetEnumerator();
 				while (pfEnum.MoveNext())
 				{
@@ -116,7 +116,7 @@ namespace Evnovio.DealAxis.Client.Processing
 					IPermission perm = (pfEnum.Current as IPermission);
 					if (null != perm)
 					{
-						XmlNode psfNode = m_writer.CreateRowNode(namedPSNode, perm.GetType().Name, "CodeAccessPermission");
+						XmlNode psfNode = m_writer.CreateRowNode(namedPSNode, perm.GetType().Name, Tags.CodeAccessPermission);
 						ReadPropertyNodes(psfNode, perm);
 					}
 				}

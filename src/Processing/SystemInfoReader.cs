@@ -68,7 +68,7 @@ namespace Evnovio.DealAxis.Client.Processing
 				{
 					// A key added more than once, such as ".Net Framework", comes out as one field
 					// whose value holds all its messages joined by commas.
-					this.m_writer.CreateFieldNode(summaryNode, key, p_statuses[key], "NonCompliant");
+					this.m_writer.CreateFieldNode(summaryNode, key, p_statuses[key], Tags.NonCompliant);
 				}
 			}
 		}
@@ -97,7 +97,7 @@ namespace Evnovio.DealAxis.Client.Processing
 				// below as non-compliant, but not the machine and user fields.
 				if (!IsDealAxisCompliantOperatingSystem)
 				{
-					tag = "NonCompliant";
+					tag = Tags.NonCompliant;
 					p_statuses.Add("Operating System", "Unsupported version");
 				}
 
@@ -236,7 +236,7 @@ namespace Evnovio.DealAxis.Client.Processing
 			// other CLR fails this check.
 			if (!Environment.Version.ToString().Contains("2.0.50727"))
 			{
-				tag = "NonCompliant";
+				tag = Tags.NonCompliant;
 				p_statuses.Add(".Net Framework", "Unsupported version");
 			}
 
@@ -259,7 +259,7 @@ namespace Evnovio.DealAxis.Client.Processing
 			if (FrameworkVersionDetection.IsInstalled(FrameworkVersion.Fx20))
 			{
 				XmlNode framework20Node = this.m_writer.CreateRowNode(frameworkNode, ".Net Framework 2.0");
-				string framework20tag = Environment.Version.ToString().Contains("2.0.50727") ? null : "NonCompliant";
+				string framework20tag = Environment.Version.ToString().Contains("2.0.50727") ? null : Tags.NonCompliant;
 
 				this.m_writer.CreateFieldNode(framework20Node, "Version", FrameworkVersionDetection.GetExactVersion(FrameworkVersion.Fx20).ToString(), framework20tag);
 				this.m_writer.CreateFieldNode(framework20Node, "Service Pack", FrameworkVersionDetection.GetServicePackLevel(FrameworkVersion.Fx20).ToString());
@@ -297,7 +297,7 @@ namespace Evnovio.DealAxis.Client.Processing
 				{
 					// If the runtime check already failed, a second ".Net Framework" status is
 					// added.
-					ieHostingTag = "NonCompliant";
+					ieHostingTag = Tags.NonCompliant;
 					p_statuses.Add(".Net Framework", "Enable IE Hosting registry key not set to 1 with .Net Framework 4.5 installed");
 				}
 				this.m_writer.CreateFieldNode(framework45Node, @"Enable IE Hosting", FrameworkVersionDetection.IsEnableIEHostingSet().ToString(), ieHostingTag);
@@ -331,7 +331,7 @@ namespace Evnovio.DealAxis.Client.Processing
 				// all.
 				GetIEPermission(p_zoneId, key, out permissionCompliant, out permissionString);
 
-				string tag = permissionCompliant ? null : "NonCompliant";
+				string tag = permissionCompliant ? null : Tags.NonCompliant;
 
 				this.m_writer.CreateFieldNode(node, permissions[key], permissionString, tag);
 
@@ -354,7 +354,7 @@ namespace Evnovio.DealAxis.Client.Processing
 				// Any value other than "Disabled" counts as compliant.
 				bool clickOnceCompliant = (promptValue != "Disabled");
 
-				this.m_writer.CreateFieldNode(node, "Click Once", promptValue, clickOnceCompliant ? null : "NonCompliant");
+				this.m_writer.CreateFieldNode(node, "Click Once", promptValue, clickOnceCompliant ? null : Tags.NonCompliant);
 
 				if (!clickOnceCompliant)
 				{
